@@ -51,7 +51,7 @@ public class WorldTests
         Random.InitState(1);
         Vector2[] samples = new PoissonDiscSampler(80, 60, 10).Samples().ToArray();
         Assert.All(samples, a => Assert.True(a.x >= 0 && a.x < 80 && a.y >= 0 && a.y < 60 && samples.Count(b => Distance(a.x - b.x, a.y - b.y) < 10) == 1));
-        Assert.All(Enumerable.Range(0, 300), i => Assert.Contains(samples, s => Distance(s.x - i % 20 * 4, s.y - i / 20 * 4) < 14));
+        Assert.All(Enumerable.Range(0, 300), i => Assert.Contains(samples, s => Distance(s.x - i % 20 * 4, s.y - i / 20 * 4) < 11));
     }
 
     //The world of seed 7 after two frames: its pigs near the viewer shown and started
