@@ -278,7 +278,7 @@ public static class Physics
             float along = Dot(toCentre, unit);
             // Where the ray enters the sphere: NaN, no hit, if it misses
             float entry = along - Mathf.Sqrt(0.25f - Dot(toCentre, toCentre) + along * along);
-            return body.activeSelf && body.GetComponent<Rigidbody>() != null && entry >= 0 && entry <= maxDistance;
+            return entry >= 0 && entry <= maxDistance && body.activeSelf && body.GetComponent<Rigidbody>() != null;
         });
     }
 
