@@ -154,7 +154,8 @@ public class PigGenerator : MonoBehaviour
         if (angle.Count == 0)
         {
             rigidBody.AddForce(transform.up * 2f, ForceMode.VelocityChange);
-            rigidBody.MovePosition(transform.position + transform.forward * Time.fixedDeltaTime);
+            if (AcceptableMovement())
+                rigidBody.MovePosition(transform.position + transform.forward * Time.fixedDeltaTime);
         }
         else
         {

@@ -106,6 +106,7 @@ public class WorldTests
         Scene.RunFrame();
         Assert.NotEqual(from, walker.position);
         Assert.NotEqual(heading, swimmer.rotation);
+        Assert.Equal(new Vector3(175, 30, 55), swimmer.position);
         Assert.Equal(new[] { 0f, 2f, 2f }, new[] { walker, swimmer, boxed }.Select(p => (float)System.Math.Round(p.GetComponent<Rigidbody>().velocity.y, 3)));
 
         walker.gameObject.SetActive(false);
