@@ -21,14 +21,14 @@ public class PigGenerator : MonoBehaviour
     public GameObject RightEye;
     public GameObject LeftEye;
 
-    // Mouse
+    // Mouth
     public GameObject PigMouse;
 
-    //Hear
+    //Ears
     public GameObject PigHearRight;
     public GameObject PigHearLeft;
 
-    //Hear2
+    //Ears2
     public GameObject PigHearRight2;
     public GameObject PigHearLeft2;
 
@@ -70,14 +70,14 @@ public class PigGenerator : MonoBehaviour
         Instantiate(RightEye, transform);
         Instantiate(LeftEye, transform);
 
-        // Mouse
+        // Mouth
         Instantiate(PigMouse, transform);
 
-        // Hear
+        // Ears
         Instantiate(PigHearRight, transform);
         Instantiate(PigHearLeft, transform);
 
-        // Hear2
+        // Ears2
         Instantiate(PigHearRight2, transform);
         Instantiate(PigHearLeft2, transform);
 
@@ -138,8 +138,8 @@ public class PigGenerator : MonoBehaviour
         {
             positionLeader = leader.position;
             Vector3 relativePos = transform.InverseTransformPoint(positionLeader);
-            float angleT = Mathf.Atan2(relativePos.x, relativePos.z) * Mathf.Rad2Deg;
-            angle.Add(angleT);
+            float leaderAngle = Mathf.Atan2(relativePos.x, relativePos.z) * Mathf.Rad2Deg;
+            angle.Add(leaderAngle);
         }
     }
 
@@ -160,9 +160,8 @@ public class PigGenerator : MonoBehaviour
         else
         {
             Quaternion rotation;
-            float[] angleArray = angle.ToArray();
-            direction = Random.Range(0, angleArray.Length);
-            float selectedAngle = angleArray[direction];
+            direction = Random.Range(0, angle.Count);
+            float selectedAngle = angle[direction];
             rotation = Quaternion.Euler(new Vector3(0f, selectedAngle, 0) * Time.fixedDeltaTime);
             rigidBody.MoveRotation(rigidBody.rotation * rotation);
 
