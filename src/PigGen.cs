@@ -40,7 +40,7 @@ public class PigGen : MonoBehaviour
             {
                 float y = terrainGenerator.GetHeight(new Vector2(x, z));
 
-                GameObject mainPig = Instantiate(Pig, new Vector3(x + this.transform.position.x, y + 2, z + this.transform.position.z), new Quaternion(0, 0, 0, 1));
+                GameObject mainPig = Instantiate(Pig, new Vector3(x + this.transform.position.x, y + 2, z + this.transform.position.z), Quaternion.identity);
                 mainPig.GetComponent<PigGenerator>().pigRotationSpeed = Random.Range(0.4f, 1f);
                 mainPig.name = "Pig L";
                 mainPig.transform.parent = transform;
@@ -58,7 +58,7 @@ public class PigGen : MonoBehaviour
                     }
 
                     y = terrainGenerator.GetHeight(new Vector2(x, z));
-                    GameObject npig = Instantiate(Pig, new Vector3(x + this.transform.position.x, y + 3, z + this.transform.position.z), new Quaternion(0, 0, 0, 1));
+                    GameObject npig = Instantiate(Pig, new Vector3(x + this.transform.position.x, y + 3, z + this.transform.position.z), Quaternion.identity);
                     npig.name = "Pig " + i;
                     npig.transform.parent = transform;
                     npig.GetComponent<PigGenerator>().leader = mainPig.transform;

@@ -34,6 +34,8 @@ public struct Quaternion
 
     public Quaternion(float x, float y, float z, float w) => (this.x, this.y, this.z, this.w) = (x, y, z, w);
 
+    public static Quaternion identity => new Quaternion(0, 0, 0, 1);
+
     // The turn about y: the only one that the scripts make
     public static Quaternion Euler(Vector3 euler) => new Quaternion(0, (float)Math.Sin(euler.y * Math.PI / 360), 0, (float)Math.Cos(euler.y * Math.PI / 360));
 
@@ -239,7 +241,7 @@ public class MonoBehaviour : Component
 public class Transform : Component, IEnumerable
 {
     public Vector3 position;
-    public Quaternion rotation = new Quaternion(0, 0, 0, 1);
+    public Quaternion rotation = Quaternion.identity;
     public Transform parent;
 
     public Vector3 forward => rotation * new Vector3(0, 0, 1);
