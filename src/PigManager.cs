@@ -58,8 +58,7 @@ public class PigManager : MonoBehaviour
         private float GetDistance(Vector3 coord, Vector3 coord2)
         {
             Vector3 subtraction = coord - coord2;
-            float distance = Mathf.Sqrt(Mathf.Pow(subtraction.x, 2) + Mathf.Pow(subtraction.z, 2));
-            return distance;
+            return Mathf.Sqrt(Mathf.Pow(subtraction.x, 2) + Mathf.Pow(subtraction.z, 2));
         }
 
         public void UpdatePig()
