@@ -22,7 +22,7 @@ public class PigGen : MonoBehaviour
 
         if (probability >= 0.3f)
         {
-            int numberofPigs = Random.Range(2, 10);
+            int numberOfPigs = Random.Range(2, 10);
 
             float x = Random.Range(10, chunkSize - 10);
             float z = Random.Range(10, chunkSize - 10);
@@ -46,7 +46,7 @@ public class PigGen : MonoBehaviour
                 mainPig.transform.parent = transform;
                 PigManager.Instance.AddPig(mainPig);
 
-                for (int i = 0; i < numberofPigs; i++)
+                for (int i = 0; i < numberOfPigs; i++)
                 {
                     x = Random.Range(10, chunkSize - 10);
                     z = Random.Range(10, chunkSize - 10);
